@@ -281,7 +281,7 @@ namespace Common.Gallery
                                   {
                                       if (geomChild is XmlNode)
                                       {
-                                          if (((XmlNode)geomChild).Name.ToUpper().Equals("GEOMETRY.Transform"))
+                                          if (((XmlNode)geomChild).Name.ToUpper().Equals("GEOMETRY.TRANSFORM"))
                                           {
                                               var geoStr = ((XmlNode)geomChild).Attributes["Matrix"].InnerText.Trim();
                                               var geo = Geometry.Parse(geoStr);
