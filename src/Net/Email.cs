@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Mail;
@@ -19,7 +20,7 @@ namespace Common.Net
 
     static Email()
     {
-      EmailServer = "smtp.mail.example";
+      EmailServer = ConfigurationManager.AppSettings["EmailServer"] ?? "smtp.mail.example";
       EmailRecipient = "errors@mail.example";
       EmailUsername = "reporter@mail.example";
       EmailPassword = "<smtp-password>";
