@@ -39,9 +39,9 @@ namespace Common.Settings
 			}
 			catch (Exception exec)
 			{
-				// When loading fails, the default template is copied over and loaded. File.Copy
-				// throws if the file already exists, for example if it exists but is malformed.
-				File.Copy(Environment.CurrentDirectory + @"\Ini\recentFiles.xml", filePathname);
+				// When loading fails, the default template is copied over and loaded. A file that
+				// exists but is malformed is overwritten.
+				File.Copy(Environment.CurrentDirectory + @"\Ini\recentFiles.xml", filePathname, true);
 
 				try
 				{

@@ -40,6 +40,11 @@ namespace Common.Tests
             reread.CleanRecentFileList();
             reread.ReadRecentFilesList();
             Assert.Empty(reread.RecentFilesList);
+
+            File.WriteAllText(path, "<root>");
+            var restored = new RecentFiles(path);
+            restored.ReadRecentFilesList();
+            Assert.Empty(restored.RecentFilesList);
             File.Delete(path);
         }
 
