@@ -15,7 +15,7 @@ namespace Common.Net
     private static readonly string EmailServer; // "Server" namespace (dns) or IP address
     private static readonly string EmailRecipient; // Address that receives the reports
     private static readonly string EmailUsername; // Sender address (also used as login name)
-    private static readonly string EmailPassword; // Password
+    private static readonly string EmailPassword; // Password, from appSettings
     // ReSharper restore InconsistentNaming
 
     static Email()
@@ -23,7 +23,7 @@ namespace Common.Net
       EmailServer = ConfigurationManager.AppSettings["EmailServer"] ?? "smtp.mail.example";
       EmailRecipient = "errors@mail.example";
       EmailUsername = "reporter@mail.example";
-      EmailPassword = "<smtp-password>";
+      EmailPassword = ConfigurationManager.AppSettings["EmailPassword"];
     }
 
     public static void SendExceptionMail(string userEmail, Exception ex)
@@ -65,44 +65,47 @@ namespace Common.Net
     /// </summary>
     private static void SendMail(object recipient, object subject, object body, object attachmentPath)
     {
-      var mailMsg = new MailMessage();
-
-      // Sender Information
-      mailMsg.From = new MailAddress(((string)EmailUsername).Trim());
-
-      // To Information
-      mailMsg.To.Add(((string)recipient).Trim());
-
-      // Email Subject
-      mailMsg.Subject = (string)subject;
-      mailMsg.SubjectEncoding = Encoding.UTF8;
-
-      // Email Body
-      mailMsg.Body = (string)body;
-      mailMsg.IsBodyHtml = true;
-      mailMsg.BodyEncoding = Encoding.UTF8;
-
-      // A null path sends the mail without an attachment.
-      if (attachmentPath != null)
+      using (var mailMsg = new MailMessage())
       {
-        var attachment = new Attachment((string)attachmentPath);
-        attachment.Name = Path.GetFileName((string)attachmentPath);
-        attachment.NameEncoding = Encoding.UTF8;
-        attachment.TransferEncoding = TransferEncoding.Base64;
-        attachment.ContentDisposition.Inline = true;
-        attachment.ContentDisposition.DispositionType = "attachment";
-        mailMsg.Attachments.Add(attachment);
+        // Sender Information
+        mailMsg.From = new MailAddress(((string)EmailUsername).Trim());
+
+        // To Information
+        mailMsg.To.Add(((string)recipient).Trim());
+
+        // Email Subject
+        mailMsg.Subject = (string)subject;
+        mailMsg.SubjectEncoding = Encoding.UTF8;
+
+        // Email Body
+        mailMsg.Body = (string)body;
+        mailMsg.IsBodyHtml = false;
+        mailMsg.BodyEncoding = Encoding.UTF8;
+
+        // A null path sends the mail without an attachment.
+        if (attachmentPath != null)
+        {
+          var attachment = new Attachment((string)attachmentPath);
+          attachment.Name = Path.GetFileName((string)attachmentPath);
+          attachment.NameEncoding = Encoding.UTF8;
+          attachment.TransferEncoding = TransferEncoding.Base64;
+          attachment.ContentDisposition.Inline = true;
+          attachment.ContentDisposition.DispositionType = "attachment";
+          mailMsg.Attachments.Add(attachment);
+        }
+
+        // Only the host is set, so the port and SSL come from the SmtpClient defaults or the
+        // application config.
+        using (var smtpClient = new SmtpClient())
+        {
+          smtpClient.Host = EmailServer;
+          // The sender address doubles as the login name.
+          smtpClient.Credentials = new NetworkCredential(EmailUsername, EmailPassword);
+
+          // Send It!
+          smtpClient.Send(mailMsg);
+        }
       }
-
-      // Only the host is set, so the port and SSL come from the SmtpClient defaults or the
-      // application config.
-      var smtpClient = new SmtpClient();
-      smtpClient.Host = EmailServer;
-      // The sender address doubles as the login name.
-      smtpClient.Credentials = new NetworkCredential(EmailUsername, EmailPassword);
-
-      // Send It!
-      smtpClient.Send(mailMsg);
     }
   }
 }
