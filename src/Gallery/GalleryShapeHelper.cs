@@ -243,11 +243,13 @@ namespace Common.Gallery
           [MethodImpl(MethodImplOptions.NoInlining)]
           public static Geometry GetGeometryOfGeometryDrawing(XmlNode geometryDrawingNode)
           {
+              string geometryStr = null;
               string transformStr = null;
               try
               {
-                  // A missing Transform attribute ends up as null here, the same way as in
-                  // GetGroupGeometry.
+                  // A missing Geometry or Transform attribute ends up as null here, the same way as
+                  // in GetGroupGeometry.
+                  geometryStr = (string)geometryDrawingNode.Attributes["Geometry"].InnerText;
                   transformStr = (string)geometryDrawingNode.Attributes["Transform"].InnerText;
               }
               catch (Exception)
@@ -264,9 +266,16 @@ namespace Common.Gallery
 
               try
               {
-                  if (transformStr != null)
+                  if (geometryStr != null)
                   {
-                      geom = Geometry.Parse(transformStr);
+                      geom = Geometry.Parse(geometryStr);
+                      if (transformStr != null)
+                      {
+                          var unifiedPathGeom = new PathGeometry();
+                          unifiedPathGeom.AddGeometry(geom);
+                          unifiedPathGeom.Transform = Transform.Parse(transformStr);
+                          geom = unifiedPathGeom;
+                      }
                   }
                   else
                   {
