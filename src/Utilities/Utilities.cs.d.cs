@@ -97,7 +97,7 @@ namespace Common.Utilities
             if (!isGallery)
                 return decryptedStr;
 
-            var lastFooter = decryptedStr.Substring(decryptedStr.Length - 3);
+            var lastFooter = decryptedStr.Length < 3 ? "" : decryptedStr.Substring(decryptedStr.Length - 3);
             if (isUserGallery)
             {
                 if (!lastFooter.Equals("ser")) throw new GalleryTypeWrongException(GalleryTypeWrongType.User, filename, "");

@@ -60,14 +60,15 @@ namespace Common.Utilities
         public static string MD5OfFile(string filename)
         {
 
-            FileStream file = new FileStream(filename, FileMode.Open, FileAccess.Read);
+            byte[] pFileData;
+            using (FileStream file = new FileStream(filename, FileMode.Open, FileAccess.Read))
+            {
+                // The whole file is held in memory before hashing, and its length is cast to int
+                // below.
+                pFileData = new byte[file.Length];
 
-            // The whole file is held in memory before hashing, and its length is cast to int
-            // below.
-            byte[] pFileData = new byte[file.Length];
-
-            new BinaryReader(file).Read(pFileData, 0, (int)file.Length);
-            file.Close();
+                new BinaryReader(file).Read(pFileData, 0, (int)file.Length);
+            }
 
             Byte[] bytes = new MD5CryptoServiceProvider().ComputeHash(pFileData);
 
