@@ -19,7 +19,7 @@ namespace Common.Gallery
 
                     // Any failure, such as a missing file, bad XML, or a missing root element or
                     // attribute, yields null rather than an exception.
-                    return (string)((XmlNode)xmlXaml["cc:CustomControlInfo"].Attributes["DescriptionText"]).InnerText.Trim();
+                    return xmlXaml["cc:CustomControlInfo"].Attributes["DescriptionText"].InnerText.Trim();
                }
                catch (Exception)
                {
@@ -61,8 +61,7 @@ namespace Common.Gallery
           [MethodImpl(MethodImplOptions.NoInlining)]
           public static string GetSvgXamlShapeInfo(XmlDocument xmlXaml)
           {
-               // This value is always replaced below, with path text or an empty string.
-               string retVal = default;
+               string retVal;
 
                var geoms = GetXamlDrawingGroupsGeometries(xmlXaml);
 
@@ -79,10 +78,9 @@ namespace Common.Gallery
                     }
                     else
                     {
-                         // Combine returns a PathGeometry, so the cast holds. Union merges
-                         // overlapping shapes into one outline rather than keeping separate
-                         // figures.
-                         unifiedPathGeom = (PathGeometry)PathGeometry.Combine(unifiedPathGeom, geom, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
+                         // Union merges overlapping shapes into one outline rather than keeping
+                         // separate figures.
+                         unifiedPathGeom = PathGeometry.Combine(unifiedPathGeom, geom, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
                     }
                }
 
@@ -90,7 +88,7 @@ namespace Common.Gallery
                {
                     // The figure collection's string form is path-markup text, which is the value
                     // callers store for the shape.
-                    retVal = (unifiedPathGeom.Figures).ToString();
+                    retVal = unifiedPathGeom.Figures.ToString();
                }
                else
                {
@@ -169,7 +167,7 @@ namespace Common.Gallery
               // therefore simply null.
               try
               {
-                  transformStr = (string)groupNode.Attributes["Transform"].InnerText;
+                  transformStr = groupNode.Attributes["Transform"].InnerText;
               }
               catch (Exception)
               {
@@ -233,7 +231,7 @@ namespace Common.Gallery
                       }
                       else
                       {
-                          unifiedGeom = (PathGeometry)PathGeometry.Combine(unifiedGeom, geom, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
+                          unifiedGeom = PathGeometry.Combine(unifiedGeom, geom, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute);
                       }
                   }
                   return unifiedGeom;
@@ -249,8 +247,8 @@ namespace Common.Gallery
               {
                   // A missing Geometry or Transform attribute ends up as null here, the same way as
                   // in GetGroupGeometry.
-                  geometryStr = (string)geometryDrawingNode.Attributes["Geometry"].InnerText;
-                  transformStr = (string)geometryDrawingNode.Attributes["Transform"].InnerText;
+                  geometryStr = geometryDrawingNode.Attributes["Geometry"].InnerText;
+                  transformStr = geometryDrawingNode.Attributes["Transform"].InnerText;
               }
               catch (Exception)
               {
@@ -298,7 +296,7 @@ namespace Common.Gallery
                                               var unifiedPathGeom = new PathGeometry();
                                               unifiedPathGeom.AddGeometry(geo);
 
-                                              var transStr = (string)((XmlNode)geomChild).Attributes["Transform"].InnerText.Trim();
+                                              var transStr = ((XmlNode)geomChild).Attributes["Transform"].InnerText.Trim();
                                               unifiedPathGeom.Transform = Transform.Parse(transStr);
                                               geom = unifiedPathGeom;
                                           }
