@@ -122,24 +122,24 @@ namespace Common.Gallery
                   throw new Exception("Error finding DrawingGroup in XAML DOM structure");
               }
 
-              XmlNode penGroup = null;
+              XmlNode groupChildren = null;
               foreach (var child in rootChild.ChildNodes)
               {
                   if (child is XmlNode && ((XmlNode)child).Name.ToUpper().Equals("DRAWINGGROUP.CHILDREN"))
                   {
-                      penGroup = (XmlNode)child;
+                      groupChildren = (XmlNode)child;
                       break;
                   }
               }
 
-              if (penGroup == null)
+              if (groupChildren == null)
               {
                   throw new Exception("Expected to find XAML DrawingGroup.Children element. No DrawingGroup.Children found");
               }
 
               // Only direct DrawingGroup children of DrawingGroup.Children are used. Other
               // drawings at this level are ignored, and groups that yield null are skipped.
-              foreach (var child in penGroup.ChildNodes)
+              foreach (var child in groupChildren.ChildNodes)
               {
                   if (child is XmlNode && ((XmlNode)child).Name.ToUpper().Equals("DRAWINGGROUP"))
                   {
