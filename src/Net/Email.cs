@@ -60,33 +60,32 @@ namespace Common.Net
     }
 
     /// <summary>
-    /// Arguments are cast to string, so a non-string value throws InvalidCastException, and a null
-    /// recipient throws on Trim.
+    /// A null recipient throws on Trim.
     /// </summary>
-    private static void SendMail(object recipient, object subject, object body, object attachmentPath)
+    private static void SendMail(string recipient, string subject, string body, string attachmentPath)
     {
       using (var mailMsg = new MailMessage())
       {
         // Sender Information
-        mailMsg.From = new MailAddress(((string)EmailUsername).Trim());
+        mailMsg.From = new MailAddress(EmailUsername.Trim());
 
         // To Information
-        mailMsg.To.Add(((string)recipient).Trim());
+        mailMsg.To.Add(recipient.Trim());
 
         // Email Subject
-        mailMsg.Subject = (string)subject;
+        mailMsg.Subject = subject;
         mailMsg.SubjectEncoding = Encoding.UTF8;
 
         // Email Body
-        mailMsg.Body = (string)body;
+        mailMsg.Body = body;
         mailMsg.IsBodyHtml = false;
         mailMsg.BodyEncoding = Encoding.UTF8;
 
         // A null path sends the mail without an attachment.
         if (attachmentPath != null)
         {
-          var attachment = new Attachment((string)attachmentPath);
-          attachment.Name = Path.GetFileName((string)attachmentPath);
+          var attachment = new Attachment(attachmentPath);
+          attachment.Name = Path.GetFileName(attachmentPath);
           attachment.NameEncoding = Encoding.UTF8;
           attachment.TransferEncoding = TransferEncoding.Base64;
           attachment.ContentDisposition.Inline = true;
