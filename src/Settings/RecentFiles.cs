@@ -37,7 +37,7 @@ namespace Common.Settings
 			{
 				this.doc.Load(this.filePathname);
 			}
-			catch (Exception exec)
+			catch (Exception ex)
 			{
 				// When loading fails, the default template is copied over and loaded. A file that
 				// exists but is malformed is overwritten.
@@ -51,7 +51,7 @@ namespace Common.Settings
 				{
 					this.doc = null;
 					// The message reports the first load failure, not the retry.
-					throw new Exception("RecentFiles::RecentFiles - " + exec.Message);
+					throw new Exception("RecentFiles::RecentFiles - " + ex.Message);
 				}
 			}
 		}
@@ -153,7 +153,7 @@ namespace Common.Settings
 				if (i < this.recentFilesList.Count)
 					this.recentFilesList.RemoveAt(i);
 
-				this.doc["root"]["recentFilesCount"].InnerText = (this.recentFilesList.Count).ToString();
+				this.doc["root"]["recentFilesCount"].InnerText = this.recentFilesList.Count.ToString();
 				for (int j = this.recentFilesList.Count - 1; j >= 0; j--)
 				{
 					sb.Append(RecentFileElementPrefix + j.ToString());
