@@ -77,14 +77,14 @@ namespace Common.Utilities
             // Same two-digit padding as for strings, so file and string digests share one format.
             for (int count = 0; count < bytes.Length; count++)
             {
-                string Str = bytes[count].ToString("x");
+                string tmpStr = bytes[count].ToString("x");
 
-                if (Str.Length < 2)
+                if (tmpStr.Length < 2)
                 {
-                    Str = "0" + Str;
+                    tmpStr = "0" + tmpStr;
                 }
 
-                enString = enString + Str;
+                enString = enString + tmpStr;
             }
 
             return enString;

@@ -25,7 +25,7 @@ namespace Common.Utilities
             else
                 xmlContent = xmlString;
             encryptedData = aesCrypter.Encrypt(xmlContent.Trim());
-            var MD5Str = Md5Crypter.MD5OfStringUTF8(encryptedData);
+            var md5Str = Md5Crypter.MD5OfStringUTF8(encryptedData);
             fileContent = "<" + rootElementName + "><Header>" + fileHeaderString + "</Header></" + rootElementName + ">";
             xmlDoc = new XmlDocument();
             xmlDoc.LoadXml(fileContent);
@@ -34,7 +34,7 @@ namespace Common.Utilities
             {
                 XmlNode node = xmlDoc[rootElementName];
                 elem = xmlDoc.CreateElement("MD5");
-                elem.InnerText = MD5Str;
+                elem.InnerText = md5Str;
                 node.AppendChild(elem);
                 elem = xmlDoc.CreateElement("Content");
                 elem.InnerText = encryptedData;
